@@ -46,8 +46,9 @@ public class JobTests : Play
         float z = cube.transform.position.z;
         Frames(1);
         Assert.Equal(z - game.GetSpeed() * 50f / 60f, cube.transform.position.z, 3);
-        while (cube.activeInHierarchy)
+        for (int frame = 0; cube.activeInHierarchy; frame++)
         {
+            Assert.True(frame < 600, "the cube stayed on the road");
             Frames(1);
         }
         Assert.InRange(cube.transform.position.z, -28f, -26.6f);

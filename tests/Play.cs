@@ -92,6 +92,7 @@ public abstract class Play : IDisposable
         int frames = 0;
         while (Score == score)
         {
+            Assert.True(frames < 200, "the score stopped at " + score);
             Frames(1);
             frames++;
         }
