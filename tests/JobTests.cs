@@ -124,7 +124,7 @@ public class JobTests : Play
     public void CollectingARedCubePaysAndRemovesIt()
     {
         Start();
-        GameObject red = TouchARedCube();
+        GameObject red = TouchARedCube(true);
 
         Assert.Equal("101", Lifes);
         Assert.True(game.AddCubeMessage.activeInHierarchy);

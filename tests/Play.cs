@@ -153,15 +153,16 @@ public abstract class Play : IDisposable
     }
 
     /// <summary>
-    /// Plays until a red cube comes down the road, then touches it.
+    /// Plays until a red cube comes down the given half of the road, then touches it with the
+    /// finger of that half (touch 0 on the left, touch 1 on the right).
     /// </summary>
-    protected static GameObject TouchARedCube()
+    protected static GameObject TouchARedCube(bool left)
     {
         Hold();
         for (int frame = 0; frame < 6000; frame++)
         {
             Frames(1);
-            GameObject red = Active("RedCube(Clone)").Find(cube => cube.transform.position.z > 110f && cube.transform.position.z < 170f);
+            GameObject red = Active("RedCube(Clone)").Find(cube => cube.transform.position.x < 400f == left && cube.transform.position.z > 110f && cube.transform.position.z < 170f);
             if (red != null)
             {
                 TouchOn(red);
@@ -170,5 +171,23 @@ public abstract class Play : IDisposable
         }
         Assert.Fail("no red cube came");
         return null;
+    }
+
+    /// <summary>
+    /// Plays from the menu into the special mode that follows the first normal stretch and
+    /// returns its speed as the trail shows it.
+    /// </summary>
+    protected float PlayIntoSpecialMode()
+    {
+        Hold();
+        RunToScore(17);
+        return TrailSpeed;
+    }
+
+    protected void CrashAndRestart()
+    {
+        Crash();
+        game.GameRestart();
+        Frames(70);
     }
 }

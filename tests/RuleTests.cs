@@ -40,7 +40,7 @@ public class RuleTests : Play
     [InlineData(-45f, 70f, true)]
     [InlineData(45f, 70f, false)]
     [InlineData(0f, 25f, false)]
-    [InlineData(0f, -50f, false)]
+    [InlineData(0f, 115f, false)]
     public void OneFingerStartsOnlyInsideTheLeftDotsInset(float x, float y, bool starts)
     {
         Start();
@@ -64,6 +64,37 @@ public class RuleTests : Play
         Assert.Contains(2L, Social.boards["LEADERBOARD_ID_TWO_FINGERS"]);
         Assert.DoesNotContain("vibrate", output.ToString());
         Assert.Equal("Border", game.BordC1.renderer.material.name);
+    }
+
+    [Theory]
+    [InlineData(200f, true, "BordL1", "BordL2")]
+    [InlineData(200f, false, "BordL1", "BordL2")]
+    [InlineData(400f, true, "BordC1", "BordC2")]
+    [InlineData(600f, true, "BordR1", "BordR2")]
+    [InlineData(600f, false, "BordR1", "BordR2")]
+    public void ABorderIsPaintedAndRestoredAsAPair(float x, bool left, string piece1, string piece2)
+    {
+        Start();
+        Hold();
+        Frames(1);
+        if (left)
+        {
+            Hold(x, 100f, 500f, 100f);
+        }
+        else
+        {
+            Hold(300f, 100f, x, 100f);
+        }
+        Frames(2);
+        GameObject first = (GameObject)typeof(GameLogic).GetField(piece1).GetValue(game);
+        GameObject second = (GameObject)typeof(GameLogic).GetField(piece2).GetValue(game);
+
+        Assert.True(GameOver);
+        Assert.Same(game.Hitted, first.renderer.material);
+        Assert.Same(game.Hitted, second.renderer.material);
+        game.GameRestart();
+        Assert.Equal("Border", first.renderer.material.name);
+        Assert.Equal("Border", second.renderer.material.name);
     }
 
     [Fact]
@@ -143,12 +174,15 @@ public class RuleTests : Play
     }
 
     [Theory]
-    [InlineData(7, "+3", "103")]
-    [InlineData(4, "+2", "102")]
-    public void ARedCubePaysByTheTrail(int particle, string message, string lifes)
+    [InlineData(0, false, "+1", "101")]
+    [InlineData(7, true, "+3", "103")]
+    [InlineData(7, false, "+3", "103")]
+    [InlineData(4, true, "+2", "102")]
+    [InlineData(4, false, "+2", "102")]
+    public void ARedCubePaysByTheTrailToEitherFinger(int particle, bool left, string message, string lifes)
     {
         Start(("currentParticle", particle));
-        TouchARedCube();
+        TouchARedCube(left);
 
         Assert.Equal(message, Text("AddCubeMessage"));
         Assert.Equal(lifes, Lifes);
@@ -180,11 +214,21 @@ public class RuleTests : Play
         Assert.Equal(35f, TrailSpeed);
         Assert.InRange(FramesToNextTick(), 60, 61);
 
-        // The special modes: maze 0.5 (0.7 / 0.5 s), myth 0.6 (0.7 / 0.6 s), double 1.3 (0.9 / 1.3 s).
-        RunToScore(20);
+        // The special mode is drawn at random: maze 0.5 (0.7 / 0.5 s a tick), myth 0.6 (0.7 / 0.6 s)
+        // or double speed 1.3 (0.9 / 1.3 s). Play into it until each has come.
         Dictionary<float, float> seconds = new Dictionary<float, float> { { 25f, 0.7f / 0.5f }, { 30f, 0.7f / 0.6f }, { 65f, 0.9f / 1.3f } };
-        float frames = seconds[TrailSpeed] * 60f;
-        Assert.InRange(FramesToNextTick(), frames - 1f, frames + 1f);
+        HashSet<float> seen = new HashSet<float>();
+        for (int run = 0; seen.Count < 3; run++)
+        {
+            Assert.True(run < 60, "a special mode never came");
+            CrashAndRestart();
+            float speed = PlayIntoSpecialMode();
+            float frames = seconds[speed] * 60f;
+            Assert.InRange(FramesToNextTick(), frames - 1f, frames + 1f);
+            seen.Add(speed);
+        }
+        CrashAndRestart();
+        Hold();
 
         // Normal mode from 51 to 100: 0.8 / 0.8 = 1 s; above 100: 0.8 / 0.9 s.
         RunToScore(62);
@@ -199,20 +243,11 @@ public class RuleTests : Play
     public void MazeRowsLeaveOneLaneOpenWithNeighboursDriftingTowardIt()
     {
         Start();
-        Hold();
         // The mode after normal is drawn at random: play until it is the maze (speed 0.5).
-        for (int run = 0; ; run++)
+        for (int run = 0; PlayIntoSpecialMode() != 25f; run++)
         {
-            RunToScore(17);
-            if (TrailSpeed == 25f)
-            {
-                break;
-            }
-            Assert.True(run < 30, "no maze came");
-            Crash();
-            game.GameRestart();
-            Frames(70);
-            Hold();
+            Assert.True(run < 40, "no maze came");
+            CrashAndRestart();
         }
         FramesToNextTick();
 
