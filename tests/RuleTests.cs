@@ -150,20 +150,12 @@ public class RuleTests : Play
         Crash();
         Assert.True(ContinueAllowed);
 
-        game.GameContinue();
-        Frames(50);
-        Hold();
-        Frames(1);
-        Crash();
+        ContinueAndCrashAgain();
         Assert.Equal("200", Lifes);
         Assert.Equal("CONTINUE \n FOR 200", Text("priceContinue"));
         Assert.True(ContinueAllowed);
 
-        game.GameContinue();
-        Frames(50);
-        Hold();
-        Frames(1);
-        Crash();
+        ContinueAndCrashAgain();
         Assert.Equal("0", Lifes);
         Assert.Equal("CONTINUE \n FOR 300", Text("priceContinue"));
         Assert.False(ContinueAllowed);
@@ -171,6 +163,15 @@ public class RuleTests : Play
         game.GameRestart();
         Frames(70);
         Assert.Equal("CONTINUE \n FOR 100", Text("priceContinue"));
+    }
+
+    private void ContinueAndCrashAgain()
+    {
+        game.GameContinue();
+        Frames(50);
+        Hold();
+        Frames(1);
+        Crash();
     }
 
     [Theory]
