@@ -180,7 +180,7 @@ public static class GameScene
     }
 
     /// <summary>
-    /// A screen object: UI has no place in the world, so it stays at the origin.
+    /// An object whose place does not matter (UI, sounds): it stays at the origin.
     /// </summary>
     private static GameObject Label(string name)
     {
