@@ -83,6 +83,19 @@ public static class Program
                 Input.SetKeyDown(KeyCode.Escape);
                 Engine.Step(FrameTime);
                 return null;
+            case "open":
+            case "close":
+                if (words.Length != 2)
+                {
+                    return words[0] + " takes NAME";
+                }
+                GameObject panel = Engine.objects.Find(obj => obj.name == words[1]);
+                if (panel == null)
+                {
+                    return "no such object";
+                }
+                panel.SetActive(words[0] == "open");
+                return null;
             case "show":
                 foreach (GameObject obj in Engine.objects)
                 {
