@@ -189,11 +189,10 @@ public static class GameScene
 
     private static GameObject Dot(string name, float x)
     {
-        GameObject dot = new GameObject(name);
+        GameObject dot = Label(name);
         RectTransform rect = dot.AddComponent<RectTransform>();
         rect.sizeDelta = new Vector2(100f, 100f);
         rect.position = new Vector3(x, 100f, 0f);
-        Engine.Add(dot);
         return dot;
     }
 }
