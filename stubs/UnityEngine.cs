@@ -645,12 +645,14 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start once, then Update, on every enabled script of every active object,
-        /// then FixedUpdate; then the coroutines step and the due Destroys happen.
+        /// then FixedUpdate; then the coroutines started before this frame step and the due Destroys
+        /// happen.
         /// </summary>
         public static void Step(float dt)
         {
             Time.deltaTime = dt;
             Time.time += dt;
+            KeyValuePair<MonoBehaviour, IEnumerator>[] running = coroutines.ToArray();
 
             List<MonoBehaviour> scripts = new List<MonoBehaviour>();
             foreach (GameObject obj in objects.ToArray())
@@ -686,7 +688,7 @@ namespace UnityEngine
                 }
             }
 
-            foreach (KeyValuePair<MonoBehaviour, IEnumerator> routine in coroutines.ToArray())
+            foreach (KeyValuePair<MonoBehaviour, IEnumerator> routine in running)
             {
                 if (!routine.Key.gameObject.activeInHierarchy || !routine.Value.MoveNext())
                 {

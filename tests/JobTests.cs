@@ -115,7 +115,7 @@ public class JobTests : Play
         Assert.Same(game.Hitted, game.BordC1.renderer.material);
         Assert.Same(game.Hitted, game.BordC2.renderer.material);
         Assert.Equal("Border", game.BordL1.renderer.material.name);
-        Assert.True(game.Hitted.color.r >= 2f);
+        Assert.Equal(2.5f, game.Hitted.color.r);
         Assert.Equal("CONTINUE \n FOR 100", Text("priceContinue"));
         Assert.True(ContinueAllowed);
     }
