@@ -912,8 +912,7 @@ public GameObject CubePrefab;
                     {
                         // Random.Range with ints excludes the upper bound, so this picks 1, 2 or
                         // 3: maze, myth or double speed.
-                        int tempInt = Random.Range(1, 4);
-                        tempChooser = tempInt;
+                        tempChooser = Random.Range(1, 4);
 
                         // This gives 1 to 4, one value per left marker prefab.
                         int tempInt1 = Random.Range(1, 5);
@@ -938,15 +937,15 @@ public GameObject CubePrefab;
                                     }
 
 
-                        if (tempInt == 1)
+                        if (tempChooser == 1)
                         {
                             Instantiate(RMMaze, RMpos.transform.position, RMpos.transform.rotation);
                         }
-                        if (tempInt == 2)
+                        if (tempChooser == 2)
                         {
                             Instantiate(RMMys, RMpos.transform.position, RMpos.transform.rotation);
                         }
-                        if (tempInt == 3)
+                        if (tempChooser == 3)
                         {
                             Instantiate(RMSPDx2, RMpos.transform.position, RMpos.transform.rotation);
                         }
@@ -1241,13 +1240,10 @@ public GameObject CubePrefab;
         if(Input.touchCount == touchNumber && playingGame && !gameOver)
         {
         	if (twoFingersMode) {
-				Vector3 tempPos = new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
-				Vector3 temp2Pos = new Vector3(Input.GetTouch(1).position.x, Input.GetTouch(1).position.y, 0);
-				lDot.GetComponent<RectTransform> ().position = tempPos;
-				rDot.GetComponent<RectTransform> ().position = temp2Pos;
+				lDot.GetComponent<RectTransform> ().position = new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
+				rDot.GetComponent<RectTransform> ().position = new Vector3(Input.GetTouch(1).position.x, Input.GetTouch(1).position.y, 0);
 			} else {
-				Vector3 tempPos = new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
-				lDot.GetComponent<RectTransform> ().position = tempPos;
+				lDot.GetComponent<RectTransform> ().position = new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
 			}
         }
     }
@@ -2139,10 +2135,8 @@ public GameObject CubePrefab;
 			rDot.GetComponent<RectTransform> ().position = rDotTemp;
 		} else {
 			// These match the anchored positions that toPortrait uses for one-finger play.
-			Vector3 tempPos = new Vector3 (0, 70, 0);
-			Vector3 tempPos2 = new Vector3 (0, -50, 0);
-			lDot.GetComponent<RectTransform> ().anchoredPosition3D = tempPos;
-			rDot.GetComponent<RectTransform> ().anchoredPosition3D = tempPos2;
+			lDot.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, 70, 0);
+			rDot.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, -50, 0);
 		}
 
         // The logos are placed 95 and 92.5 units ahead. Both use LMpos z, so they stay aligned
@@ -2212,10 +2206,8 @@ public GameObject CubePrefab;
 			lDot.GetComponent<RectTransform> ().position = lDotTemp;
 			rDot.GetComponent<RectTransform> ().position = rDotTemp;
 		} else {
-			Vector3 tempPos = new Vector3 (0, 70, 0);
-			Vector3 tempPos2 = new Vector3 (0, -50, 0);
-			lDot.GetComponent<RectTransform> ().anchoredPosition3D = tempPos;
-			rDot.GetComponent<RectTransform> ().anchoredPosition3D = tempPos2;
+			lDot.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, 70, 0);
+			rDot.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, -50, 0);
 		}
     }
 
@@ -2538,15 +2530,12 @@ public GameObject CubePrefab;
         Screen.orientation = ScreenOrientation.LandscapeLeft;
         MainCamera.transform.position = cameraLand;
         MainCamera.GetComponent<Camera>().orthographic = false;
-        Vector3 lv1 = new Vector3(-180f,50f,0f);
-        Vector3 rv1 = new Vector3(180f,50f,0f);
-        lDot.GetComponent<RectTransform>().anchoredPosition3D = lv1;
-        rDot.GetComponent<RectTransform>().anchoredPosition3D = rv1;
-        Vector3 v2 = new Vector3(1f,1f,1f);
-        lDot.GetComponent<RectTransform>().localScale = v2;
-        GameObject.Find ("InfoText").GetComponent<RectTransform>().localScale = v2;
-        Vector3 lv3 = new Vector3(0f,140f,0f);
-        GameObject.Find ("InfoText").GetComponent<RectTransform>().anchoredPosition3D = lv3;
+        lDot.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-180f,50f,0f);
+        rDot.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(180f,50f,0f);
+        Vector3 scale = new Vector3(1f,1f,1f);
+        lDot.GetComponent<RectTransform>().localScale = scale;
+        GameObject.Find ("InfoText").GetComponent<RectTransform>().localScale = scale;
+        GameObject.Find ("InfoText").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0f,140f,0f);
         // matchWidthOrHeight 0 scales the canvases by width in landscape. Portrait uses 0.8, 0.5
         // and 0.4, which lean more on height.
         UI.GetComponent<CanvasScaler>().matchWidthOrHeight = 0f;
@@ -2562,16 +2551,11 @@ public GameObject CubePrefab;
         MainCamera.transform.position = cameraPort;
         MainCamera.GetComponent<Camera>().orthographic = true;
         MainCamera.GetComponent<Camera>().orthographicSize = 35f;
-        Vector3 lv1 = new Vector3(0f,70f,0f);
-        Vector3 rv1 = new Vector3(0f,-50f,0f);
-        lDot.GetComponent<RectTransform>().anchoredPosition3D = lv1;
-        rDot.GetComponent<RectTransform>().anchoredPosition3D = rv1;
-        Vector3 v2 = new Vector3(1.5f,1.5f,1.5f);
-        lDot.GetComponent<RectTransform>().localScale = v2;
-        Vector3 v3 = new Vector3(1.1f,1.1f,1.1f);
-        GameObject.Find ("InfoText").GetComponent<RectTransform>().localScale = v3;
-        Vector3 lv3 = new Vector3(0f,210f,0f);
-        GameObject.Find ("InfoText").GetComponent<RectTransform>().anchoredPosition3D = lv3;
+        lDot.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0f,70f,0f);
+        rDot.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0f,-50f,0f);
+        lDot.GetComponent<RectTransform>().localScale = new Vector3(1.5f,1.5f,1.5f);
+        GameObject.Find ("InfoText").GetComponent<RectTransform>().localScale = new Vector3(1.1f,1.1f,1.1f);
+        GameObject.Find ("InfoText").GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0f,210f,0f);
         UI.GetComponent<CanvasScaler>().matchWidthOrHeight = 0.8f;
         UIMenu.GetComponent<CanvasScaler>().matchWidthOrHeight = 0.5f;
         UIGO.GetComponent<CanvasScaler>().matchWidthOrHeight = 0.4f;
