@@ -107,17 +107,17 @@ public GameObject CubePrefab;
     private bool crCubes4;
 
     private int scoreToChangeState;
-    private int tempChooser;
+    private int nextState;
     
     private float restartTimer;
 
     private Vector3 lDotTemp;
     private Vector3 rDotTemp;
 
-    private Material tempMat;
+    private Material savedMaterial;
 
     private string hittedBorders;
-    private GameObject tempObjMChngd;
+    private GameObject paintedObject;
 
     private int chanceNumber;
     private Vector3 cameraLand;
@@ -177,7 +177,7 @@ public GameObject CubePrefab;
         mythState = false;
         spdx2State = false;
 
-        tempChooser = 0;
+        nextState = 0;
         restartTimer = 0f;
 
         probRedCubes = 10;
@@ -343,24 +343,24 @@ public GameObject CubePrefab;
 		{
 			// The rainbow trail picks a new colour every frame. Random.Range(0, 7) returns 0 to 6.
 			// A roll of 1 keeps the orange default.
-			int tempChooser = Random.Range (0, 7);
+			int colorChooser = Random.Range (0, 7);
 			Color tempCol = new Color32 (255, 195, 0, 255);
-			if (tempChooser == 0) {
+			if (colorChooser == 0) {
 				tempCol = Color.red;
 			}
-			if (tempChooser == 2) {
+			if (colorChooser == 2) {
 				tempCol = Color.yellow;
 			}
-			if (tempChooser == 3) {
+			if (colorChooser == 3) {
 				tempCol = Color.green;
 			}
-			if (tempChooser == 4) {
+			if (colorChooser == 4) {
 				tempCol = Color.blue;
 			}
-			if (tempChooser == 5) {
+			if (colorChooser == 5) {
 				tempCol = Color.cyan;
 			}
-			if (tempChooser == 6) {
+			if (colorChooser == 6) {
 				tempCol = Color.magenta;
 			}
 			LeftTrail.GetComponent<ParticleSystem>().startColor = tempCol;
@@ -571,7 +571,7 @@ public GameObject CubePrefab;
 
             // After a crash sets hittedObj, this block and the second ray's block are skipped.
             // That keeps a second deadly hit in the same frame from repainting materials or
-            // overwriting tempMat.
+            // overwriting savedMaterial.
             if(!hittedObj)
             {
                 if ((Physics.Raycast(ray1, out hit)))
@@ -609,11 +609,11 @@ public GameObject CubePrefab;
                         gameOver = true;
                         hittedObj = true;
                         // Borders are made of two pieces that are painted together. hittedBorders
-                        // records which pair was painted, so restart and continue can put back the
-                        // material saved in tempMat.
+                        // records which pair was painted, so restart and continue can put back
+                        // savedMaterial.
                         if (hit.collider.gameObject.name == "BorderCenter")
                         {
-                            tempMat = hit.collider.gameObject.renderer.material;
+                            savedMaterial = hit.collider.gameObject.renderer.material;
                             hittedBorders = "BC";
                             BordC1.renderer.material = Hitted;
                             BordC2.renderer.material = Hitted;
@@ -621,7 +621,7 @@ public GameObject CubePrefab;
                         else
                             if (hit.collider.gameObject.name == "BorderRight")
                             {
-                                tempMat = hit.collider.gameObject.renderer.material;
+                                savedMaterial = hit.collider.gameObject.renderer.material;
                                 hittedBorders = "BR";
                                 BordR1.renderer.material = Hitted;
                                 BordR2.renderer.material = Hitted;
@@ -629,7 +629,7 @@ public GameObject CubePrefab;
                             else
                                 if (hit.collider.gameObject.name == "BorderLeft")
                                 {
-                                    tempMat = hit.collider.gameObject.renderer.material;
+                                    savedMaterial = hit.collider.gameObject.renderer.material;
                                     hittedBorders = "BL";
                                     BordL1.renderer.material = Hitted;
                                     BordL2.renderer.material = Hitted;
@@ -637,9 +637,9 @@ public GameObject CubePrefab;
                                 else
                                 {
                                     // Any other deadly object is painted alone. The object is kept
-                                    // in tempObjMChngd so its material can be restored later.
-                                    tempMat = hit.collider.gameObject.renderer.material;
-                                    tempObjMChngd = hit.collider.gameObject;
+                                    // in paintedObject so its material can be restored later.
+                                    savedMaterial = hit.collider.gameObject.renderer.material;
+                                    paintedObject = hit.collider.gameObject;
                                     hit.collider.gameObject.renderer.material = Hitted;
                                 }
                     }
@@ -737,7 +737,7 @@ public GameObject CubePrefab;
                         hittedObj = true;
                         if (hit2.collider.gameObject.name == "BorderCenter")
                         {
-                            tempMat = hit2.collider.gameObject.renderer.material;
+                            savedMaterial = hit2.collider.gameObject.renderer.material;
                             hittedBorders = "BC";
                             BordC1.renderer.material = Hitted;
                             BordC2.renderer.material = Hitted;
@@ -745,7 +745,7 @@ public GameObject CubePrefab;
                         else
                             if (hit2.collider.gameObject.name == "BorderRight")
                             {
-                                tempMat = hit2.collider.gameObject.renderer.material;
+                                savedMaterial = hit2.collider.gameObject.renderer.material;
                                 hittedBorders = "BR";
                                 BordR1.renderer.material = Hitted;
                                 BordR2.renderer.material = Hitted;
@@ -753,15 +753,15 @@ public GameObject CubePrefab;
                             else
                                 if (hit2.collider.gameObject.name == "BorderLeft")
                                 {
-                                    tempMat = hit2.collider.gameObject.renderer.material;
+                                    savedMaterial = hit2.collider.gameObject.renderer.material;
                                     hittedBorders = "BL";
                                     BordL1.renderer.material = Hitted;
                                     BordL2.renderer.material = Hitted;
                                 }
                                 else
                                 {
-                                    tempMat = hit2.collider.gameObject.renderer.material;
-                                    tempObjMChngd = hit2.collider.gameObject;
+                                    savedMaterial = hit2.collider.gameObject.renderer.material;
+                                    paintedObject = hit2.collider.gameObject;
                                     hit2.collider.gameObject.renderer.material = Hitted;
                                 }
                             
@@ -906,13 +906,13 @@ public GameObject CubePrefab;
                     // 12 of normal mode spawns one of four random left markers and a right marker
                     // for the next mode. Tick 15 switches to that mode. Cube spawning stops from
                     // tick 12, which leaves an empty gap before the switch. timeToChangeState must
-                    // stay above 3. Otherwise this tick is never reached, tempChooser stays 0, and
+                    // stay above 3. Otherwise this tick is never reached, nextState stays 0, and
                     // no mode flag is set after the switch.
                     if (scoreToChangeState == (timeToChangeState - 3))
                     {
                         // Random.Range with ints excludes the upper bound, so this picks 1, 2 or
                         // 3: maze, myth or double speed.
-                        tempChooser = Random.Range(1, 4);
+                        nextState = Random.Range(1, 4);
 
                         // This gives 1 to 4, one value per left marker prefab.
                         int tempInt1 = Random.Range(1, 5);
@@ -937,15 +937,15 @@ public GameObject CubePrefab;
                                     }
 
 
-                        if (tempChooser == 1)
+                        if (nextState == 1)
                         {
                             Instantiate(RMMaze, RMpos.transform.position, RMpos.transform.rotation);
                         }
-                        if (tempChooser == 2)
+                        if (nextState == 2)
                         {
                             Instantiate(RMMys, RMpos.transform.position, RMpos.transform.rotation);
                         }
-                        if (tempChooser == 3)
+                        if (nextState == 3)
                         {
                             Instantiate(RMSPDx2, RMpos.transform.position, RMpos.transform.rotation);
                         }
@@ -954,15 +954,15 @@ public GameObject CubePrefab;
                     {
                         normalState = false;
                         scoreToChangeState = 0;
-                        if (tempChooser == 1)
+                        if (nextState == 1)
                         {
                             mazeState = true;
                         }
-                        if (tempChooser == 2)
+                        if (nextState == 2)
                         {
                             mythState = true;
                         }
-                        if (tempChooser == 3)
+                        if (nextState == 3)
                         {
                             spdx2State = true;
                         }
@@ -2076,7 +2076,7 @@ public GameObject CubePrefab;
 
     /// <summary>
     /// The material painted at the crash is restored before hittedBorders is cleared, because the
-    /// branch choice depends on it. The else branch relies on tempObjMChngd, which was set by the
+    /// branch choice depends on it. The else branch relies on paintedObject, which was set by the
     /// last crash on a non-border object.
     /// </summary>
     public void GameRestart()
@@ -2085,22 +2085,22 @@ public GameObject CubePrefab;
         {
             if (hittedBorders == "BC")
             {
-                BordC1.renderer.material = tempMat;
-                BordC2.renderer.material = tempMat;
+                BordC1.renderer.material = savedMaterial;
+                BordC2.renderer.material = savedMaterial;
             }
             else if (hittedBorders == "BR")
             {
-                BordR1.renderer.material = tempMat;
-                BordR2.renderer.material = tempMat;
+                BordR1.renderer.material = savedMaterial;
+                BordR2.renderer.material = savedMaterial;
             }
             else if (hittedBorders == "BL")
             {
-                BordL1.renderer.material = tempMat;
-                BordL2.renderer.material = tempMat;
+                BordL1.renderer.material = savedMaterial;
+                BordL2.renderer.material = savedMaterial;
             }
             else
             {
-                tempObjMChngd.renderer.material = tempMat;
+                paintedObject.renderer.material = savedMaterial;
             }
         }
 
@@ -2114,7 +2114,7 @@ public GameObject CubePrefab;
         mythState = false;
         spdx2State = false;
 
-        tempChooser = 0;
+        nextState = 0;
         score = 0;
         scoreToChangeState = 0;
 
@@ -2169,22 +2169,22 @@ public GameObject CubePrefab;
         {
             if (hittedBorders == "BC")
             {
-                BordC1.renderer.material = tempMat;
-                BordC2.renderer.material = tempMat;
+                BordC1.renderer.material = savedMaterial;
+                BordC2.renderer.material = savedMaterial;
             }
             else if (hittedBorders == "BR")
             {
-                BordR1.renderer.material = tempMat;
-                BordR2.renderer.material = tempMat;
+                BordR1.renderer.material = savedMaterial;
+                BordR2.renderer.material = savedMaterial;
             }
             else if (hittedBorders == "BL")
             {
-                BordL1.renderer.material = tempMat;
-                BordL2.renderer.material = tempMat;
+                BordL1.renderer.material = savedMaterial;
+                BordL2.renderer.material = savedMaterial;
             }
             else
             {
-                tempObjMChngd.renderer.material = tempMat;
+                paintedObject.renderer.material = savedMaterial;
             }
         }
 
