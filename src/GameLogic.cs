@@ -915,23 +915,23 @@ public GameObject CubePrefab;
                         nextState = Random.Range(1, 4);
 
                         // This gives 1 to 4, one value per left marker prefab.
-                        int tempInt1 = Random.Range(1, 5);
-                        if (tempInt1 == 1)
+                        int leftMarker = Random.Range(1, 5);
+                        if (leftMarker == 1)
                         {
                             Instantiate(LM1, LMpos.transform.position, LMpos.transform.rotation);
                         }
                         else
-                            if (tempInt1 == 2)
+                            if (leftMarker == 2)
                             {
                                 Instantiate(LM2, LMpos.transform.position, LMpos.transform.rotation);
                             }
                             else
-                                if (tempInt1 == 3)
+                                if (leftMarker == 3)
                                 {
                                     Instantiate(LM3, LMpos.transform.position, LMpos.transform.rotation);
                                 }
                                 else
-                                    if (tempInt1 == 4)
+                                    if (leftMarker == 4)
                                     {
                                         Instantiate(LM4, LMpos.transform.position, LMpos.transform.rotation);
                                     }
