@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: where a touch counts, what a crash records, prices and rewards,
+/// The rules that play rests on: where a touch counts, what a crash records, prices and rewards,
 /// the speed table and the maze rows.
 /// </summary>
 public class RuleTests : Play

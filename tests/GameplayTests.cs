@@ -4,9 +4,9 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game, played as the player plays it.
+/// One test for each thing the game does, played as the player plays it.
 /// </summary>
-public class JobTests : Play
+public class GameplayTests : Play
 {
     [Fact]
     public void StartUpShowsSavedProgressAndFillsThePool()
